@@ -841,7 +841,7 @@ public class MainController : MonoBehaviour
 
             //Возвращаем самолёт назад 
             airplane.GetComponent<ResetPosition>().ResetPos();
-            terrainGen.GetComponent<TerrainGenerator>().destroyAll();
+            terrainGen.GetComponent<CloudGenerator2>().destroyAll();
             cloudGen.GetComponent<CloudGenerator>().deleteAllClouds();
             
             countTarget = 0;

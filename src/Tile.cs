@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// One plane of CloudGenerator2's grid and the tile coordinates it stands on.
+/// </summary>
+public class Tile
+{
+    public GameObject gameObject;
+    public int tileX;
+    public int tileZ;
+}
