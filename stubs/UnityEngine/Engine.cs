@@ -173,7 +173,15 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
-        static void Report(Exception e) => Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace?.Split('\n').FirstOrDefault());
+        static string lastReport;
+
+        // Logs the exception as Unity's console does, collapsing one that repeats frame after frame.
+        static void Report(Exception e)
+        {
+            string report = e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace?.Split('\n').FirstOrDefault(l => !l.Contains("System.Reflection"));
+            if (report != lastReport) Console.WriteLine(report);
+            lastReport = report;
+        }
 
         internal static void Wake(GameObject go)
         {
