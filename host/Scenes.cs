@@ -207,8 +207,7 @@ public static class Scenes
         Txt("share_best_text", shareInner, "Best result", A(0, 0.5f, 0.6f, 1));
         Txt("share_best", shareInner, "0", A(0.6f, 0.5f, 1, 1));
         Txt("share_result", shareInner, "0", A(0.3f, 0, 0.7f, 0.5f));
-        // The continue button has no handler in the scripts.
-        Btn("continue", endInner, A(0.1f, 0.2f, 0.4f, 0.3f), () => { });
+        Btn("continue", endInner, A(0.1f, 0.2f, 0.4f, 0.3f), mc.ContinueGame);
         Btn("share", endInner, A(0.6f, 0.2f, 0.9f, 0.3f), sc.Share);
         Btn("end_home", endInner, A(0.4f, 0.05f, 0.6f, 0.15f), mc.Back);
         endInner.SetActive(false);

@@ -654,6 +654,11 @@ public class MainController : MonoBehaviour
                 fuelS.Stop();
             }
             endGame = true;
+            if(ad && PlayerPrefs.GetInt("tutor10")==0){
+                StartCoroutine(showTutor(10,"continue",1));
+            }else if(!ad && PlayerPrefs.GetInt("tutor11")==0){
+                StartCoroutine(showTutor(11,"share",1));
+            }
 
             Debug.Log("endgame");
         }
@@ -787,6 +792,13 @@ public class MainController : MonoBehaviour
 		GetComponent<TutorialController>().showTutor(tutor,TutorialController.tutorText[tutor-1],"root",name);
 		GetComponent<ScreenController>().tutorialMenu.GetComponent<Button>().enabled = true; 
 	}
+
+    public void ContinueGame()
+    {
+        DordevelLocator.getPlugin().ShowInterstitial();
+        allFuel = 90;
+        endGame = false;
+    }
 
     public void Back()
     {

@@ -158,8 +158,15 @@ public class GameTests
         Assert.Contains("sound fuel", output.ToString());
         Play("click tutorialMenu", "wait 11");
         Assert.Contains("endgame", Lines);
-        Assert.True(Find("continue").activeSelf);
+        Assert.Equal("Long flight by watching video ads!", Text("tutor_text"));
+        Assert.Equal("tutorialMenu", Find("continue").transform.parent.name);
         Assert.Equal(RigidbodyConstraints.FreezeAll, Airplane.GetComponent<Rigidbody>().constraints);
+        Play("click tutorialMenu", "click continue", "wait 0.1");
+        Assert.Contains("ad: Dordevel interstitial", Lines);
+        Assert.False(Screens.endGame.activeSelf);
+        Assert.Equal(RigidbodyConstraints.None, Airplane.GetComponent<Rigidbody>().constraints);
+        Assert.InRange(MainController.allFuel, 89, 90);
+        Assert.Equal("fuelLevel8", Sprite("fuel_level"));
     }
 
     [Fact]
@@ -181,6 +188,8 @@ public class GameTests
         Assert.Equal("1", Text("share_best"));
         Assert.Equal(1, PlayerPrefs.GetInt("counttarget"));
         Assert.Contains("sound end", output.ToString());
+        Assert.Equal("Tell your friends about your record!", Text("tutor_text"));
+        Assert.Equal("tutorialMenu", Find("share").transform.parent.name);
     }
 
     [Fact]
