@@ -99,9 +99,10 @@ public static class Program
             Console.WriteLine("camera " + camera.transform.position + " rotation " + camera.transform.rotation.eulerAngles);
         string group = null, key = null;
         int count = 0;
+        Vector3 from = Vector3.zero, to = Vector3.zero;
         void Flush()
         {
-            if (count > 1) Console.WriteLine(key + " x" + count);
+            if (count > 1) Console.WriteLine(key + " x" + count + " from " + from + " to " + to);
             else if (count == 1) Console.WriteLine(group);
             count = 0;
         }
@@ -111,18 +112,31 @@ public static class Program
                 string name = c.gameObject.name;
                 if (c is SpriteRenderer r && r.enabled)
                 {
-                    string colour = r.color == Color.white ? "" : " #" + SFun.ColorToHex(r.color);
-                    if (count > 0 && key == name + colour) count++;
-                    else { Flush(); group = name + " at " + r.transform.position + colour; key = name + colour; count = 1; }
+                    Vector3 p = r.transform.position;
+                    string colour = Colour(r.color);
+                    if (count > 0 && key == name + colour)
+                    {
+                        count++;
+                        from = new Vector3(Math.Min(from.x, p.x), Math.Min(from.y, p.y), Math.Min(from.z, p.z));
+                        to = new Vector3(Math.Max(to.x, p.x), Math.Max(to.y, p.y), Math.Max(to.z, p.z));
+                    }
+                    else { Flush(); group = name + " at " + p + colour; key = name + colour; count = 1; from = to = p; }
                     continue;
                 }
                 if (c is Text text) { Flush(); Console.WriteLine(name + ": " + text.text); }
                 if (c is Image image)
                 {
                     Flush();
-                    Console.WriteLine(name + " [" + image.sprite?.name + "]" + (image.fillAmount < 1 ? " " + (int)(image.fillAmount * 100) + "%" : ""));
+                    Vector2 at = ((RectTransform)image.transform).anchoredPosition;
+                    // Turned: its rotation differs from its parent's by more than rounding.
+                    bool turned = Math.Abs(image.transform.localRotation.w) < 0.999999f;
+                    Console.WriteLine(name + " [" + image.sprite?.name + "]" + (image.fillAmount < 1 ? " " + (int)(image.fillAmount * 100) + "%" : "")
+                        + Colour(image.color) + (at.x != 0 || at.y != 0 ? " at " + at : "")
+                        + (turned ? " turned " + Math.Round(image.transform.rotation.eulerAngles.z) % 360 : ""));
                 }
             }
         Flush();
     }
+
+    static string Colour(Color color) => color == Color.white ? "" : " #" + SFun.ColorToHex(color);
 }

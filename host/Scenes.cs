@@ -94,7 +94,8 @@ public static class Scenes
         GameObject shine = Img("shine", prefabs, "shine").gameObject;
         GameObject cloud = Obj("cloud", prefabs, typeof(SpriteRenderer));
         cloud.GetComponent<SpriteRenderer>().sprite = S("cloud");
-        GameObject terrainPlane = Obj("terrainPlane", prefabs);
+        GameObject terrainPlane = Obj("terrainPlane", prefabs, typeof(SpriteRenderer));
+        terrainPlane.GetComponent<SpriteRenderer>().sprite = S("terrainPlane");
 
         // The world: the runway and its road, the tile grid and the clouds.
         GameObject gameScreen = Obj("gameScreen", null);
