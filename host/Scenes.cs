@@ -154,7 +154,7 @@ public static class Scenes
         GameObject nativeAd = Btn("native_ad", startScreen, A(0.7f, 0.05f, 0.95f, 0.25f), sc.StartAdv);
         sc.advImg = Img("advImg", nativeAd, "ad_icon", A(0, 0.3f, 0.3f, 1));
         sc.advText = Txt("advText", nativeAd, "", A(0, 0, 1, 0.3f));
-        GameObject chooseMenu = UI("chooseMenu", canvas);
+        GameObject chooseMenu = Img("chooseMenu", canvas, "chooseMenu").gameObject;
 
         // Game UI: the cockpit.
         GameObject gameUI = UI("gameUI", canvas);

@@ -519,10 +519,12 @@ public class MainController : MonoBehaviour
                     }
                 }
 
-                // Fuel burns at one unit per second while the engine runs. The starting 90 lasts
-                // 90 seconds, and each target hit adds 10. The floor at 0 makes the next frame end
-                // the game.
-                allFuel-=Time.deltaTime;
+                // Fuel burns at one unit per second while the engine runs and the plane isn't
+                // frozen by a tutorial step or menu. The starting 90 lasts 90 seconds of flight,
+                // and each target hit adds 10. The floor at 0 makes the next frame end the game.
+                if(airplane.GetComponent<Rigidbody>().constraints != RigidbodyConstraints.FreezeAll){
+                    allFuel-=Time.deltaTime;
+                }
                 if(allFuel< 0){
                     allFuel = 0;
                 }

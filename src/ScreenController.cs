@@ -72,6 +72,7 @@ public class ScreenController : MonoBehaviour {
 
 	public void ShowChooseScreen() {
 		startScreen.SetActive (false);
+		chooseMenu.SetActive (true);
 	}
 
 	public void ShowGameScreen() {

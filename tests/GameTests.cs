@@ -81,6 +81,9 @@ public class GameTests
         Assert.Contains("sound click", output.ToString());
         Play("click native_ad");
         Assert.Contains("ad: native ad opened", output.ToString());
+        Play("send controller ShowChooseScreen");
+        Assert.False(Screens.startScreen.activeSelf);
+        Assert.True(Screens.chooseMenu.activeSelf);
     }
 
     [Fact]
@@ -156,6 +159,8 @@ public class GameTests
         Assert.Equal("fuelLevel0", Sprite("fuel_level"));
         Assert.Equal("Low on fuel!", Text("tutor_text"));
         Assert.Contains("sound fuel", output.ToString());
+        Play("wait 11");
+        Assert.DoesNotContain("endgame", Lines);
         Play("click tutorialMenu", "wait 11");
         Assert.Contains("endgame", Lines);
         Assert.Equal("Long flight by watching video ads!", Text("tutor_text"));
