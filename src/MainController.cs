@@ -703,13 +703,13 @@ public class MainController : MonoBehaviour
     }
      public void landingGearOffClick(){
          float minHeight = lowAltitude;
-          float minSpeed = 300;
+          float minSpeed = 30;
          if(landingGearOff){
             landingGearOff = false;
             landinggearoffBtn.GetComponent<Image>().sprite = landingOn;
-            // Changing the gear below lowAltitude and under 300 speed treats the plane as on the
-            // ground. Lowering the gear re-positions and releases the plane; raising it freezes
-            // the plane and drops it by one unit.
+            // Changing the gear below lowAltitude and under 30 speed (300 on the speedometer) treats
+            // the plane as on the ground. Lowering the gear re-positions and releases the plane;
+            // raising it freezes the plane and drops it by one unit.
             if(mainCam.transform.position.y<minHeight && speed < minSpeed){
                 airplane.GetComponent<ResetPosition>().DelayedReset(0);
                 startAirplaneMotion();

@@ -213,6 +213,10 @@ public class GameTests
         Assert.Equal("landingOn", Sprite("landinggearoff_btn"));
         Assert.Equal(RigidbodyConstraints.None, Airplane.GetComponent<Rigidbody>().constraints);
         Assert.Equal(58, Airplane.transform.position.y, 3);
+        Play("click engineoff", "slide forceSlider 1", "wait 2");
+        Teleport(new Vector3(0, 150, 600));
+        Play("click landinggearoff_btn", "wait 0.1");
+        Assert.Equal(RigidbodyConstraints.None, Airplane.GetComponent<Rigidbody>().constraints);
         Play("click visor_left");
         Assert.Equal("visor_left_open", Sprite("visor_left"));
         Play("click visor_left", "click visor_right");
