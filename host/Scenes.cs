@@ -122,8 +122,8 @@ public static class Scenes
         var sc = controller.GetComponent<ScreenController>();
         var tc = controller.GetComponent<TutorialController>();
 
-        GameObject terrainGen = Obj("terrainGen", null, typeof(CloudGenerator2));
-        var grid = terrainGen.GetComponent<CloudGenerator2>();
+        GameObject terrainGen = Obj("terrainGen", null, typeof(TerrainGenerator));
+        var grid = terrainGen.GetComponent<TerrainGenerator>();
         grid.target = airplane.transform;
         grid.terrainPlane = terrainPlane;
         grid.buffer = 1;

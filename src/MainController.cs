@@ -855,7 +855,7 @@ public class MainController : MonoBehaviour
 
             //Возвращаем самолёт назад 
             airplane.GetComponent<ResetPosition>().ResetPos();
-            terrainGen.GetComponent<CloudGenerator2>().destroyAll();
+            terrainGen.GetComponent<TerrainGenerator>().destroyAll();
             cloudGen.GetComponent<CloudGenerator>().deleteAllClouds();
             
             countTarget = 0;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One plane of CloudGenerator2's grid and the tile coordinates it stands on.
+/// One plane of TerrainGenerator's grid and the tile coordinates it stands on.
 /// </summary>
 public class Tile
 {

@@ -57,7 +57,7 @@ public class GameTests
     static void Teleport(Vector3 position)
     {
         Airplane.transform.position = position;
-        Find("terrainGen").GetComponent<CloudGenerator2>().destroyAll();
+        Find("terrainGen").GetComponent<TerrainGenerator>().destroyAll();
     }
 
     // Puts the cockpit camera a little before the target's square, flying level towards it.

@@ -145,7 +145,7 @@ public class ScriptTests
     {
         var plane = new GameObject("plane");
         var target = new GameObject("target");
-        var grid = new GameObject("grid").AddComponent<CloudGenerator2>();
+        var grid = new GameObject("grid").AddComponent<TerrainGenerator>();
         grid.target = target.transform;
         grid.terrainPlane = plane;
         grid.buffer = 1;

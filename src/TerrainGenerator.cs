@@ -4,7 +4,7 @@ using UnityEngine;
 /// Keeps a (2*buffer+1) square grid of planes centred on the tile the target is on, and shifts the
 /// grid by one row or column as the target crosses tile boundaries.
 /// </summary>
-public class CloudGenerator2 : MonoBehaviour
+public class TerrainGenerator : MonoBehaviour
 {
     public float planeSize = 60f;
     public float altitude = 400f;
