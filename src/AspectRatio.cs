@@ -20,7 +20,7 @@ public static class AspectRatio
             // reaches 16.00 at a multiplier of 9, so the result is 16:9.
             if (Math.Round(ratio * multi, 2) == Mathf.RoundToInt(ratio * multi)) break;
         }
-        return new Vector2((float)Math.Round(ratio * multi, 2), (float)multi);
+        return new Vector2((float)Math.Round(ratio * multi, 2), multi);
     }
 
     public static Vector2 GetAspectRatio(Vector2 xy)
@@ -32,7 +32,7 @@ public static class AspectRatio
             multi++;
             if (Math.Round(ratio * multi, 2) == Mathf.RoundToInt(ratio * multi)) break;
         }
-        return new Vector2((float)Math.Round(ratio * multi, 2), (float)multi);
+        return new Vector2((float)Math.Round(ratio * multi, 2), multi);
     }
 
     public static Vector2 GetAspectRatio(int x, int y, bool debug)
@@ -47,7 +47,7 @@ public static class AspectRatio
         // The logged width is the raw product and is not rounded, so it can differ slightly from
         // the value returned.
         if (debug) Debug.Log("Aspect ratio is " + ratio * multi + ":" + multi + " (Resolution: " + x + "x" + y + ")");
-        return new Vector2((float)Math.Round(ratio * multi, 2), (float)multi);
+        return new Vector2((float)Math.Round(ratio * multi, 2), multi);
     }
 
     /// <summary>
@@ -63,6 +63,6 @@ public static class AspectRatio
             if (Math.Round(ratio * multi, 2) == Mathf.RoundToInt(ratio * multi)) break;
         }
         if (debug) Debug.Log("Aspect ratio is " + ratio * multi + ":" + multi + " (Resolution: " + xy.x + "x" + xy.y + ")");
-        return new Vector2((float)Math.Round(ratio * multi, 2), (float)multi);
+        return new Vector2((float)Math.Round(ratio * multi, 2), multi);
     }
 }

@@ -52,16 +52,16 @@ public class CloudGenerator : MonoBehaviour
             for (int i = 0; i < countClouds; ++i)
             {
                 currentClouds++;
-                Vector3 pos1 = new Vector3(0, 0, 0);
-                pos1.y = altitude;
+                Vector3 cloudPosition = new Vector3(0, 0, 0);
+                cloudPosition.y = altitude;
                 int x = Random.Range(-10000, 10000);
-                pos1.x += x;
+                cloudPosition.x += x;
                 // Each batch moves on by offsetZ. For example, batch 2 with offsetZ 8000 and
                 // farConst 10 gives a z from 16010 to 21000, and with start set the z is shifted
                 // by -1000.
-                pos1.z += (offsetZ * countGenerate) + (farConst * currentClouds) + z;
+                cloudPosition.z += (offsetZ * countGenerate) + (farConst * currentClouds) + z;
 
-                GameObject cl = (GameObject)Instantiate(cloud, pos1, Quaternion.identity);
+                GameObject cl = Instantiate(cloud, cloudPosition, Quaternion.identity);
                 cl.transform.parent = this.gameObject.transform;
 
                 cloudsList.Add(cl);

@@ -449,13 +449,13 @@ public class MainController : MonoBehaviour
                     startAirplaneMotion();
                 }
 
-                float dfd = 10;
+                float fuelStep = 10;
                 // Below 10 units the low-fuel lamp, tutorial 7 and the alarm fire. The lamp check
                 // keeps them from re-firing every frame.
-                if(allFuel<1*dfd){
+                if(allFuel<1*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[0];
 
-                    if(allFuel<1*dfd && !fuelLamp.activeSelf){
+                    if(allFuel<1*fuelStep && !fuelLamp.activeSelf){
                         fuelLamp.SetActive(true);
                         if(PlayerPrefs.GetInt("tutor7")==0){
                             stopAirplaneMotion();
@@ -469,43 +469,43 @@ public class MainController : MonoBehaviour
 
 
 
-                }else if(allFuel<2*dfd){
+                }else if(allFuel<2*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[1];
                     fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
                         fuelS.Stop();
                     }
-                }else if(allFuel<3*dfd){
+                }else if(allFuel<3*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[2];
                      fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
                         fuelS.Stop();
                     }
-                }else if(allFuel<4*dfd){
+                }else if(allFuel<4*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[3];
                     fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
                         fuelS.Stop();
                     }
-                }else if(allFuel<5*dfd){
+                }else if(allFuel<5*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[4];
                      fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
                         fuelS.Stop();
                     }
-                }else if(allFuel<6*dfd){
+                }else if(allFuel<6*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[5];
                     fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
                         fuelS.Stop();
                     }
-                }else if(allFuel<7*dfd){
+                }else if(allFuel<7*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[6];
                     fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
                         fuelS.Stop();
                     }
-                }else if(allFuel<8*dfd){
+                }else if(allFuel<8*fuelStep){
                     fuelLvl.GetComponent<Image>().sprite = fuelLevel[7];
                     fuelLamp.SetActive(false);
                     if(fuelS.isPlaying==true){
@@ -546,24 +546,24 @@ public class MainController : MonoBehaviour
 
         //сохранение прогресса по километрам
 
-        int r = (int)mainCam.transform.position.z/1000;
-        if(r>PlayerPrefs.GetInt("countkm")){
-            PlayerPrefs.SetInt("countkm",r);
+        int currentKm = (int)mainCam.transform.position.z/1000;
+        if(currentKm>PlayerPrefs.GetInt("countkm")){
+            PlayerPrefs.SetInt("countkm",currentKm);
         }
-        int newkmCount = countKm+r;
+        int newkmCount = countKm+currentKm;
         if(newkmCount>PlayerPrefs.GetInt("allkm")){
             PlayerPrefs.SetInt("allkm",newkmCount);
         }
 
 
-        string  imp; 
+        string  kmUnit; 
         if(Application.systemLanguage.ToString().Equals("Russian")==true){
-            imp =" км";
+            kmUnit =" км";
         }else{
-         imp = " km";
+         kmUnit = " km";
         }
 
-        SFun.getChildGameObject(GetComponent<ScreenController>().soundMenu,"record_km_current").GetComponent<Text>().text = (r*KM_K).ToString()+imp;
+        SFun.getChildGameObject(GetComponent<ScreenController>().soundMenu,"record_km_current").GetComponent<Text>().text = (currentKm*KM_K).ToString()+kmUnit;
 
         //Генерация облаков 
         cloudGen.GetComponent<CloudGenerator>().generateClouds(false,mainCam.transform.position);

@@ -15,24 +15,24 @@ public class RepeatImage : MonoBehaviour {
 		
 		// This is the size of the sprite before its own scale is applied, and the z part is used
 		// as the spacing between copies.
-		Vector3 scale = new Vector3(sprite.bounds.size.x / transform.localScale.x, sprite.bounds.size.y / transform.localScale.y, sprite.bounds.size.z / transform.localScale.z);
+		Vector3 unscaledSize = new Vector3(sprite.bounds.size.x / transform.localScale.x, sprite.bounds.size.y / transform.localScale.y, sprite.bounds.size.z / transform.localScale.z);
 
-		GameObject ve = new GameObject();
-		SpriteRenderer se = ve.AddComponent<SpriteRenderer>();
-		ve.transform.position = this.transform.position;
-		ve.transform.rotation = this.transform.rotation;
-		se.sprite = sprite.sprite;
+		GameObject template = new GameObject();
+		SpriteRenderer templateRenderer = template.AddComponent<SpriteRenderer>();
+		template.transform.position = this.transform.position;
+		template.transform.rotation = this.transform.rotation;
+		templateRenderer.sprite = sprite.sprite;
 
 		// The number of copies is the rounded bounds depth times 1000. A depth of 2 gives 1999
 		// copies plus the template.
 		for (int i = 1, step = ((int)Mathf.Round(sprite.bounds.size.z))*1000; i < step; i++) {
-          		GameObject veInst = GameObject.Instantiate(ve) as GameObject;
-            	veInst.transform.position = this.transform.position + new Vector3(0, 0, scale.z) * i;
-            	veInst.transform.parent = this.transform;
+          		GameObject copy = GameObject.Instantiate(template);
+            	copy.transform.position = this.transform.position + new Vector3(0, 0, unscaledSize.z) * i;
+            	copy.transform.parent = this.transform;
 		}
 			// The template is parented last, so the copies above do not inherit the parent from
 			// it.
-			ve.transform.parent = this.transform;
+			template.transform.parent = this.transform;
 			sprite.enabled = false;
 	}	
 }

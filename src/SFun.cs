@@ -22,14 +22,14 @@ public class SFun{
 	public static GameObject getParentGameObject(GameObject fromGameObject, int count) {
         // The search starts at the direct parent, so a count of 0 returns the parent and a count
         // of 1 returns the grandparent.
-        Transform go = fromGameObject.transform.parent;
+        Transform parent = fromGameObject.transform.parent;
 
         for (int i = 0; i < count; i++)
         {
-            // If the chain runs out before count steps, go becomes null and this line throws.
-            go = go.transform.parent;
+            // If the chain runs out before count steps, parent becomes null and this line throws.
+            parent = parent.transform.parent;
         }
-		return go.gameObject;
+		return parent.gameObject;
 	}
 
 	//  textureFromSprite(Sprite sprite)
@@ -40,14 +40,14 @@ public class SFun{
 		// other sprite gets a new texture with its pixels copied in, and the copy needs readable
 		// source texture data.
 		if(sprite.rect.width != sprite.texture.width){
-			Texture2D newText = new Texture2D((int)sprite.rect.width,(int)sprite.rect.height);
+			Texture2D newTexture = new Texture2D((int)sprite.rect.width,(int)sprite.rect.height);
 			Color[] newColors = sprite.texture.GetPixels((int)sprite.textureRect.x, 
 				(int)sprite.textureRect.y, 
 				(int)sprite.textureRect.width, 
 				(int)sprite.textureRect.height );
-			newText.SetPixels(newColors);
-			newText.Apply();
-			return newText;
+			newTexture.SetPixels(newColors);
+			newTexture.Apply();
+			return newTexture;
 		} else
 			return sprite.texture;
 	}

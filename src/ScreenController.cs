@@ -140,18 +140,18 @@ public class ScreenController : MonoBehaviour {
 
 	public void ShowRecordMenu() {
 		recordMenu.SetActive (true);
-		string newItem ;
+		string kmUnit ;
 		if (Application.systemLanguage.ToString().Equals("Russian")) {
-			newItem = " км";
+			kmUnit = " км";
 		} else {
-			newItem = " km";
+			kmUnit = " km";
 		}
 		SFun.getChildGameObject (GetComponent<ScreenController> ().recordMenu, "record_best_targets").GetComponent<Text> ().text = PlayerPrefs.GetInt ("counttarget").ToString ();
 		// Stored counters are multiplied by 10 for display, so a stored 7 shows as "70 km".
-		SFun.getChildGameObject (GetComponent<ScreenController> ().recordMenu, "record_best_distance").GetComponent<Text> ().text =  (PlayerPrefs.GetInt ("countkm")*10).ToString ()+newItem;
+		SFun.getChildGameObject (GetComponent<ScreenController> ().recordMenu, "record_best_distance").GetComponent<Text> ().text =  (PlayerPrefs.GetInt ("countkm")*MainController.KM_K).ToString ()+kmUnit;
 
 		SFun.getChildGameObject (GetComponent<ScreenController> ().recordMenu, "record_all_targets").GetComponent<Text> ().text = PlayerPrefs.GetInt ("alltarget").ToString ();
-		SFun.getChildGameObject (GetComponent<ScreenController> ().recordMenu, "record_all_distance").GetComponent<Text> ().text = (PlayerPrefs.GetInt ("allkm")*10).ToString ()+newItem;
+		SFun.getChildGameObject (GetComponent<ScreenController> ().recordMenu, "record_all_distance").GetComponent<Text> ().text = (PlayerPrefs.GetInt ("allkm")*MainController.KM_K).ToString ()+kmUnit;
 	}
 
 	public void CloseRecordMenu() {

@@ -116,17 +116,17 @@ public class TerrainGenerator : MonoBehaviour
 
     // Update is called once per frame
     void Update() {
-        int tile = Mathf.RoundToInt(target.position.x / planeSize);
-        int tile1 = Mathf.RoundToInt(target.position.z / planeSize);
+        int newTileX = Mathf.RoundToInt(target.position.x / planeSize);
+        int newTileZ = Mathf.RoundToInt(target.position.z / planeSize);
         // X is handled before Z, each with its own Cull. A jump of more than one tile in a single
         // frame gives out-of-range indices.
-        if (tile != tileX) {
-            Cull(tile - tileX, 0);
-            tileX = tile;
+        if (newTileX != tileX) {
+            Cull(newTileX - tileX, 0);
+            tileX = newTileX;
         }
-        if (tile1 != tileZ) {
-            Cull(0, tile1 - tileZ);
-            tileZ = tile1;
+        if (newTileZ != tileZ) {
+            Cull(0, newTileZ - tileZ);
+            tileZ = newTileZ;
         }
     }
 

@@ -71,7 +71,7 @@ public class TutorialController : MonoBehaviour {
 		// Step 6 gets no highlight and no dark backdrop, and its target goes behind other overlay
 		// content.
 		if (currentTutor != 6) {
-			addedObject = (GameObject)Instantiate (shine, targetGO.transform.position, Quaternion.identity);
+			addedObject = Instantiate (shine, targetGO.transform.position, Quaternion.identity);
 			addedObject.transform.SetParent (tutorialMenu);
 			switch (currentTutor) {
 			case 1:
